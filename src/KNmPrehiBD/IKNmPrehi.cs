@@ -5,7 +5,7 @@ namespace KNmPrehiBD
     [Guid("14C42955-6F6B-42AE-849F-B91F6CCB0CFD"), ComVisible(true)]
     public interface IKNmPrehi
     {
-        void Set_Appserver(String valueA, String valueB);
+        void Set_Appserver(String host, String port);
         int ProgramLogin(Object p_data_in, out Object p_data_out, out string p_txtError);
         int Generic(System.Object pDataIN, out Object pDataOUT);
         DateTime BuscarFechaServidor();

@@ -13,8 +13,8 @@ namespace KNmPrehiBD
         private object g_data_in = null;
         private object g_data_out = null;
         private string g_Txterror = null;
-        private string g_valueA = null;
-        private string g_valueB = null;
+        private string g_host = null;
+        private string g_port = null;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -528,7 +528,7 @@ namespace KNmPrehiBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -536,11 +536,11 @@ namespace KNmPrehiBD
         }
 
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<ServiceReference.IPrehiWcfService> serviceWrapper = new ServiceWrapper<ServiceReference.IPrehiWcfService>(valueA, valueB);
+            g_host = host;
+            g_port = port;
+            ServiceWrapper<ServiceReference.IPrehiWcfService> serviceWrapper = new ServiceWrapper<ServiceReference.IPrehiWcfService>(host, port);
             com = serviceWrapper.Channel;
 
         }

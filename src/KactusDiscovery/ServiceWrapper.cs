@@ -1,15 +1,15 @@
 using System.ServiceModel;
 namespace KactusDiscovery
 {
-    // Builds the WCF channel to the Kactus application server: valueA is its host, valueB its port.
+    // Builds the WCF channel to the Kactus application server at host:port.
     public class ServiceWrapper<T>
     {
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             Channel = factory.CreateChannel();
         }
     }
