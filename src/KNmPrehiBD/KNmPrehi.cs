@@ -271,9 +271,8 @@ namespace KNmPrehiBD
             try
             {
                 g_data_in = p_data_in;
-                Object[] aux = (Object[])p_data_in;
                 Object[] Aux_data_out;
-                int a = com.ProgramLogin(aux, out Aux_data_out, out p_txtError);
+                int a = com.ProgramLogin((Object[])p_data_in, out Aux_data_out, out p_txtError);
                 p_data_out = Aux_data_out;
                 return a;
             }
@@ -393,9 +392,8 @@ namespace KNmPrehiBD
         {
             try
             {
-                Object[] aux = (Object[])pArrPrograma;
                 Object[] Aux_data_out;
-                com.BuscarPathProgramaArreglo(aux, pStParams, pStTipUsua, pStCodUsua, out Aux_data_out);
+                com.BuscarPathProgramaArreglo((Object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out Aux_data_out);
                 pDataOUT = Aux_data_out;
             }
             catch (FaultException Exception)
@@ -423,9 +421,7 @@ namespace KNmPrehiBD
         {
             try
             {
-                Object[] aux = (Object[])pDataIN;
-                int a = com.GenerarRMT(aux);
-                return a;
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException Exception)
             {
@@ -451,8 +447,7 @@ namespace KNmPrehiBD
         {
             try
             {
-                Object[] aux = (Object[])pDataIN;
-                com.AsignaEmpresa(aux);
+                com.AsignaEmpresa((Object[])pDataIN);
 
             }
             catch (FaultException Exception)
@@ -478,9 +473,8 @@ namespace KNmPrehiBD
         {
             try
             {
-                Object[] aux = (Object[])pDataIN;
                 Object[] Aux_data_out;
-                int a = com.EjecutarSQL(aux, out Aux_data_out, out pStError);
+                int a = com.EjecutarSQL((Object[])pDataIN, out Aux_data_out, out pStError);
                 pDataOUT = Aux_data_out;
                 return a;
             }
@@ -492,9 +486,8 @@ namespace KNmPrehiBD
             {
 
                 InicializaServer();
-                Object[] aux = (Object[])pDataIN;
                 Object[] Aux_data_out;
-                int a = com.EjecutarSQL(aux, out Aux_data_out, out pStError);
+                int a = com.EjecutarSQL((Object[])pDataIN, out Aux_data_out, out pStError);
                 pDataOUT = Aux_data_out;
                 return a;
 
@@ -503,9 +496,8 @@ namespace KNmPrehiBD
             {
 
                 InicializaServer();
-                Object[] aux = (Object[])pDataIN;
                 Object[] Aux_data_out;
-                int a = com.EjecutarSQL(aux, out Aux_data_out, out pStError);
+                int a = com.EjecutarSQL((Object[])pDataIN, out Aux_data_out, out pStError);
                 pDataOUT = Aux_data_out;
                 return a;
             }
@@ -540,8 +532,7 @@ namespace KNmPrehiBD
         {
             g_host = host;
             g_port = port;
-            ServiceWrapper<ServiceReference.IPrehiWcfService> serviceWrapper = new ServiceWrapper<ServiceReference.IPrehiWcfService>(host, port);
-            com = serviceWrapper.Channel;
+            com = new ServiceWrapper<ServiceReference.IPrehiWcfService>(host, port).Channel;
 
         }
 
