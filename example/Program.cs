@@ -1,5 +1,5 @@
 // Does the COM host's part (the Kactus front end creates KNmPrehiBD.KNmPrehi by its ProgId):
-// connects, logs in, makes one call of each job and prints what comes back.
+// connects, logs in, makes one call of each operation and prints what comes back.
 // Usage: Example.exe host port user password
 using System;
 using System.Linq;
